@@ -1,4 +1,3 @@
-using MimeNix.Interface.Node;
 using MimeNix.Interfaces.Node;
 
 namespace MimeNix.Data

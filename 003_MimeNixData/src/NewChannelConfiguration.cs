@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 using GalaSoft.MvvmLight;
-using OblaZa.AltaroBusAPI;
+using static OblaZa.AltaroBusAPI;
 using System.ComponentModel.DataAnnotations;
 
 namespace MimeNix.Data

@@ -1,5 +1,5 @@
 using GalaSoft.MvvmLight;
-using ObmeZo.FileUtility;
+using static ObmeZo.FileUtility;
 
 namespace MimeNix.Data
 {

@@ -1,4 +1,4 @@
-using OblaZa.AltaroBusAPI;
+using static OblaZa.AltaroBusAPI;
 using System;
 using GalaSoft.MvvmLight;
 

@@ -1,5 +1,4 @@
-using ObmeZo.Node.Tlvs;
-using MimeNix.Interface.Node;
+using MimeNix.Interfaces.Node;
 
 namespace MimeNix.Data
 {

@@ -2,12 +2,12 @@ using System;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using OblaZa.AltaroBusAPI;
+using static OblaZa.AltaroBusAPI;
 using MimeNix.Data;
-using MimeNix.Interface.Node;
+using MimeNix.Interfaces.Node;
 using MimeNix.Model.DataSource;
 using NLog;
-using OblaZa.AltaroBusProtocol;
+using static OblaZa.AltaroBusProtocol;
 
 namespace MimeNix.Model
 {
@@ -89,10 +89,10 @@ namespace MimeNix.Model
                         {
                             if(node is As4NodeData)
                             {
-                                // Pre-filled with zeros and the acquiring-data state so the struct
+                                // Pre-filled with zeros and the undefined state so the struct
                                 // holds known values before the call fills it by reference.
                                 var status = new NodeStatus_AS4_t();
-                                status.eNodeStatus = NodeStatus_t.NODE_STATUS_ACQUIRING_DATA;
+                                status.eNodeStatus = NodeStatus_t.NODE_STATUS_UNDEFINED;
                                 status.u8InternalBatteryPercentage = 0;
                                 status.cMemoryInfo.u32FreeMemory = 0;
                                 status.cMemoryInfo.u32TotalMemorySize = 0;
@@ -103,7 +103,7 @@ namespace MimeNix.Model
 
 
 
-                                if(communicatorModel.SendGetNodeStatusAS4Cmd(node.NodeId, LibraryBlockingMode.LIB_MODE_NON_BLOCKING, ref status).eGenericMsgResponseCode == GenericMsgResponseCode.MSG_RESPONSE_CODE_OK)
+                                if(communicatorModel.SendGetNodeStatusAS4Cmd(node.NodeId, LibraryBlockingMode.NON_BLOCKING, ref status).eGenericMsgResponseCode == GenericMsgResponseCode.RESP_OK)
                                 {
                                     node.StatusInfo.U8InternalBatteryPercentage = status.u8InternalBatteryPercentage;
                                     node.StatusInfo.CMemoryInfo.U32FreeMemory = status.cMemoryInfo.u32FreeMemory;
@@ -121,19 +121,19 @@ namespace MimeNix.Model
                                 {
                                     // On a failed response only the state is reset; battery and
                                     // memory keep their previous values.
-                                    node.StatusInfo.eNodeStatus = NodeStatus_t.NODE_STATUS_ACQUIRING_DATA;
+                                    node.StatusInfo.eNodeStatus = NodeStatus_t.NODE_STATUS_UNDEFINED;
                                 }
                             }
                             else if(node is Tm1NodeData)
                             {
                                 var status = new NodeStatus_TM1_t();
-                                status.eNodeStatus = NodeStatus_t.NODE_STATUS_ACQUIRING_DATA;
+                                status.eNodeStatus = NodeStatus_t.NODE_STATUS_UNDEFINED;
                                 status.u8InternalBatteryPercentage = 0;
 
 
                                 // Success is judged here by the communication return code, whereas
                                 // the AS4 branch checks the generic message response code.
-                                if(communicatorModel.SendGetNodeStatusTM1Cmd(node.NodeId, LibraryBlockingMode.LIB_MODE_NON_BLOCKING, ref status).eComunicationOpReturnCode == OpComunicationReturnCode.OP_COM_RETURN_CODE_OP_OK)
+                                if(communicatorModel.SendGetNodeStatusTM1Cmd(node.NodeId, LibraryBlockingMode.NON_BLOCKING, ref status).eComunicationOpReturnCode == OpComunicationReturnCode.OP_EXE_OK)
                                 {
                                     node.StatusInfo.U8InternalBatteryPercentage = status.u8InternalBatteryPercentage;
 
@@ -141,7 +141,7 @@ namespace MimeNix.Model
                                 }
                                 else
                                 {
-                                    node.StatusInfo.eNodeStatus = NodeStatus_t.NODE_STATUS_ACQUIRING_DATA;
+                                    node.StatusInfo.eNodeStatus = NodeStatus_t.NODE_STATUS_UNDEFINED;
                                 }
                             }
                         }

@@ -1,5 +1,5 @@
 using static OblaZa.AltaroBusAPI;
-using OblaZa.AltaroBusProtocol;
+using static OblaZa.AltaroBusProtocol;
 using MimeNix.Data;
 using System;
 using System.Collections.Generic;
@@ -26,7 +26,7 @@ namespace MimeNix.Model
 
 
         /// <summary>
-        /// Overwritten by SendSetNodeNameStringCmd. No method shown here reads it back.
+        /// Overwritten by SendSetNodeNameStringCmd and read back as the name in SendGetNodeInfoCmd.
         /// </summary>
         private string nodeName = "Node_Name      ";
 
@@ -63,6 +63,11 @@ namespace MimeNix.Model
         public AltaroBusVersion GetOblaZa_x86_Version()
         {
             return new AltaroBusVersion() {u32Major = 0, u32Minor = 0, u32Build = 0, u32Revision =0 };
+        }
+
+        public AltaroBusVersion GetOblaZa_net_Version()
+        {
+            return OblaZa.AltaroBusAPI.GetOblaZa_net_Version();
         }
 
         /// <summary>
@@ -102,11 +107,49 @@ namespace MimeNix.Model
             return 0;
         }
 
+        /// <summary>
+        /// There is no protocol to pump without hardware.
+        /// </summary>
+        public void AltaroBusProtocolRun()
+        {
+        }
+
+        /// <summary>
+        /// Nodes 1 and 2 of the node list are AS4 nodes and node 3 a TM1 node, each with 4
+        /// channels. Any other index answers RESP_WRONG_PARAM and leaves nodeInfo unchanged.
+        /// </summary>
+        public unsafe OperationResult_t SendGetNodeInfoCmd(uint u32NodeIndex, LibraryBlockingMode blokingMode, ref NodeInfo nodeInfo)
+        {
+            if (u32NodeIndex < 1 || u32NodeIndex > 3)
+            {
+                return new OperationResult_t() {
+                    eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                    eGenericMsgResponseCode = GenericMsgResponseCode.RESP_WRONG_PARAM};
+            }
+            string partNumber = u32NodeIndex == 3 ? "ALTARO TM1" : "ALTARO AS4";
+            string serialNumber = "SN" + u32NodeIndex.ToString("D8");
+            // The texts fill the 15-byte fields and the rest is zero.
+            for (int i = 0; i < 15; i++)
+            {
+                nodeInfo.s8PartNumber[i] = i < partNumber.Length ? (byte)partNumber[i] : (byte)0;
+                nodeInfo.s8SerialNumber[i] = i < serialNumber.Length ? (byte)serialNumber[i] : (byte)0;
+                nodeInfo.s8Name[i] = i < nodeName.Length ? (byte)nodeName[i] : (byte)0;
+            }
+            nodeInfo.u32UniqueID = u32NodeIndex;
+            nodeInfo.u16HwVer = 1;
+            nodeInfo.u8HwCfg = 0;
+            nodeInfo.cFwVer = new FwVersion() { u16Major = 1, u16Minor = 0, u16Revision = 0, u16Compatibility = 1 };
+            nodeInfo.u8ChannelCount = 4;
+            return new OperationResult_t() {
+                eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                eGenericMsgResponseCode = GenericMsgResponseCode.RESP_OK};
+        }
+
         public OperationResult_t SendEraseDataMemoryCmd(uint u32NodeIndex, LibraryBlockingMode blokingMode)
         {
             return new OperationResult_t() {
-                eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                eGenericMsgResponseCode = GenericMsgResponseCode.msgRspOk
+                eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                eGenericMsgResponseCode = GenericMsgResponseCode.RESP_OK
             };
         }
 
@@ -118,8 +161,8 @@ namespace MimeNix.Model
             {
                 ChannelCfg.eChannelIndex = u8ChannelIndex;
                 ChannelCfg.u8IsEnabled = 1;
-                ChannelCfg.eCfgPreset = ChannelCfgPreset_t.ChannelCfg_Threshold;
-                ChannelCfg.eMode = ChannelMode_t.ChannelMode_AlwaysOn;
+                ChannelCfg.eCfgPreset = ChannelCfgPreset_t.CFG_LINEAR_POSITION_25MM;
+                ChannelCfg.eMode = ChannelMode_t.CH_MODE_VOLT1;
                 ChannelCfg.u8SensorsPowerSupplyEnabled = 0;
                 ChannelCfg.u64LowFrequencySamplingPeriod = 0;
                 ChannelCfg.u64HighFrequencySamplingPeriod = 0;
@@ -138,8 +181,8 @@ namespace MimeNix.Model
 
             return new OperationResult_t()
             {
-                eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                eGenericMsgResponseCode = GenericMsgResponseCode.msgRspOk
+                eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                eGenericMsgResponseCode = GenericMsgResponseCode.RESP_OK
             };
         }
 
@@ -163,8 +206,8 @@ namespace MimeNix.Model
 
             return new OperationResult_t()
             {
-                eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                eGenericMsgResponseCode = GenericMsgResponseCode.msgRspOk
+                eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                eGenericMsgResponseCode = GenericMsgResponseCode.RESP_OK
             };
         }
 
@@ -182,15 +225,15 @@ namespace MimeNix.Model
                 for(int i = 0; i < fileContentRecord.Length; i++)
                 {
                     fileContentRecord[i].u32SampleValue = (uint)r.Next(0, 100);
-                    fileContentRecord[i].eChannelIndex = InputChannelIndex.INPUT_CHANNEL_1;
+                    fileContentRecord[i].eChannelIndex = InputChannelIndex.IN_CH1;
                 }
             }
 
 
             return new OperationResult_t()
             {
-                eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                eGenericMsgResponseCode = GenericMsgResponseCode.msgRspOk
+                eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                eGenericMsgResponseCode = GenericMsgResponseCode.RESP_OK
             };
         }
 
@@ -200,8 +243,8 @@ namespace MimeNix.Model
 
             return new OperationResult_t()
             {
-                eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                eGenericMsgResponseCode = GenericMsgResponseCode.msgRspOk
+                eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                eGenericMsgResponseCode = GenericMsgResponseCode.RESP_OK
             };
         }
 
@@ -235,8 +278,8 @@ namespace MimeNix.Model
                 fileInfo.cChannelConfiguration_1.u64LowFrequencySamplingPeriod = 0;
                 fileInfo.cChannelConfiguration_1.eChannelIndex = 1;
                 fileInfo.cChannelConfiguration_1.u8IsEnabled = 1;
-                fileInfo.cChannelConfiguration_1.eCfgPreset = ChannelCfgPreset_t.ChannelCfg_Threshold;
-                fileInfo.cChannelConfiguration_1.eMode = ChannelMode_t.ChannelMode_AlwaysOn;
+                fileInfo.cChannelConfiguration_1.eCfgPreset = ChannelCfgPreset_t.CFG_LINEAR_POSITION_25MM;
+                fileInfo.cChannelConfiguration_1.eMode = ChannelMode_t.CH_MODE_VOLT1;
                 fileInfo.cChannelConfiguration_1.u8SensorsPowerSupplyEnabled = 0;
                 fileInfo.cChannelConfiguration_1.u64LowFrequencySamplingPeriod = 10000;
                 fileInfo.cChannelConfiguration_1.u64HighFrequencySamplingPeriod = 1000;
@@ -256,8 +299,8 @@ namespace MimeNix.Model
                 fileInfo.cChannelConfiguration_2.u64LowFrequencySamplingPeriod = 0;
                 fileInfo.cChannelConfiguration_2.eChannelIndex = 2;
                 fileInfo.cChannelConfiguration_2.u8IsEnabled = 0;
-                fileInfo.cChannelConfiguration_2.eCfgPreset = ChannelCfgPreset_t.ChannelCfg_Threshold;
-                fileInfo.cChannelConfiguration_2.eMode = ChannelMode_t.ChannelMode_AlwaysOn;
+                fileInfo.cChannelConfiguration_2.eCfgPreset = ChannelCfgPreset_t.CFG_LINEAR_POSITION_25MM;
+                fileInfo.cChannelConfiguration_2.eMode = ChannelMode_t.CH_MODE_VOLT1;
                 fileInfo.cChannelConfiguration_2.u8SensorsPowerSupplyEnabled = 0;
                 fileInfo.cChannelConfiguration_2.u64LowFrequencySamplingPeriod = 0;
                 fileInfo.cChannelConfiguration_2.u64HighFrequencySamplingPeriod = 0;
@@ -277,8 +320,8 @@ namespace MimeNix.Model
                 fileInfo.cChannelConfiguration_3.u64LowFrequencySamplingPeriod = 0;
                 fileInfo.cChannelConfiguration_3.eChannelIndex = 3;
                 fileInfo.cChannelConfiguration_3.u8IsEnabled = 0;
-                fileInfo.cChannelConfiguration_3.eCfgPreset = ChannelCfgPreset_t.ChannelCfg_Threshold;
-                fileInfo.cChannelConfiguration_3.eMode = ChannelMode_t.ChannelMode_AlwaysOn;
+                fileInfo.cChannelConfiguration_3.eCfgPreset = ChannelCfgPreset_t.CFG_LINEAR_POSITION_25MM;
+                fileInfo.cChannelConfiguration_3.eMode = ChannelMode_t.CH_MODE_VOLT1;
                 fileInfo.cChannelConfiguration_3.u8SensorsPowerSupplyEnabled = 0;
                 fileInfo.cChannelConfiguration_3.u64LowFrequencySamplingPeriod = 0;
                 fileInfo.cChannelConfiguration_3.u64HighFrequencySamplingPeriod = 0;
@@ -298,8 +341,8 @@ namespace MimeNix.Model
                 fileInfo.cChannelConfiguration_4.u64LowFrequencySamplingPeriod = 0;
                 fileInfo.cChannelConfiguration_4.eChannelIndex = 4;
                 fileInfo.cChannelConfiguration_4.u8IsEnabled = 0;
-                fileInfo.cChannelConfiguration_4.eCfgPreset = ChannelCfgPreset_t.ChannelCfg_Threshold;
-                fileInfo.cChannelConfiguration_4.eMode = ChannelMode_t.ChannelMode_AlwaysOn;
+                fileInfo.cChannelConfiguration_4.eCfgPreset = ChannelCfgPreset_t.CFG_LINEAR_POSITION_25MM;
+                fileInfo.cChannelConfiguration_4.eMode = ChannelMode_t.CH_MODE_VOLT1;
                 fileInfo.cChannelConfiguration_4.u8SensorsPowerSupplyEnabled = 0;
                 fileInfo.cChannelConfiguration_4.u64LowFrequencySamplingPeriod = 0;
                 fileInfo.cChannelConfiguration_4.u64HighFrequencySamplingPeriod = 0;
@@ -329,15 +372,15 @@ namespace MimeNix.Model
 
 
                 return new OperationResult_t() {
-                    eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                    eGenericMsgResponseCode = GenericMsgResponseCode.msgRspOk };
+                    eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                    eGenericMsgResponseCode = GenericMsgResponseCode.RESP_OK };
             }
 
             else
             {
                 return new OperationResult_t() {
-                    eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                    eGenericMsgResponseCode = GenericMsgResponseCode.msgRspNotFound};
+                    eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                    eGenericMsgResponseCode = GenericMsgResponseCode.RESP_FILE_NOT_FOUND};
             }
             
         }
@@ -345,20 +388,20 @@ namespace MimeNix.Model
         public OperationResult_t SendGetMemoryStatusCmd(uint u32NodeIndex, LibraryBlockingMode eBlockingMode, ref MemoryInfo_t pcMemoryInfo_t)
         {
             return new OperationResult_t() {
-                eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                eGenericMsgResponseCode = GenericMsgResponseCode.msgRspOk};
+                eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                eGenericMsgResponseCode = GenericMsgResponseCode.RESP_OK};
         }
 
         public OperationResult_t SendGetNodeDiagnosticCmd(uint u32NodeIndex, LibraryBlockingMode blokingMode, ref DiagnosticStruct pcDiagnosticStruct)
         {
             return new OperationResult_t() {
-                eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                eGenericMsgResponseCode = GenericMsgResponseCode.msgRspOk};
+                eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                eGenericMsgResponseCode = GenericMsgResponseCode.RESP_OK};
         }
 
         public OperationResult_t SendGetNodeStatusCmd(uint u32NodeIndex, LibraryBlockingMode eBlockingMode, ref NodeStatus_AS4_t pcNodeStatusInfo)
         {
-            pcNodeStatusInfo.eNodeStatus = NodeStatus_t.NodeStatus_Ok;
+            pcNodeStatusInfo.eNodeStatus = NodeStatus_t.NODE_STATUS_IDLE;
             pcNodeStatusInfo.u8InternalBatteryPercentage = 100;
             pcNodeStatusInfo.cMemoryInfo.u32FreeMemory = 512;
             pcNodeStatusInfo.cMemoryInfo.u32TotalMemorySize = 1024;
@@ -373,57 +416,57 @@ namespace MimeNix.Model
             pcNodeStatusInfo.cMemoryInfo.u32MaxFileRecordCount = 100;
 
             return new OperationResult_t() {
-                eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                eGenericMsgResponseCode = GenericMsgResponseCode.msgRspOk};
+                eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                eGenericMsgResponseCode = GenericMsgResponseCode.RESP_OK};
         }
 
         public OperationResult_t SendNopCmd(uint u32NodeIndex, LibraryBlockingMode blokingMode)
         {
             return new OperationResult_t() {
-                eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                eGenericMsgResponseCode = GenericMsgResponseCode.msgRspOk};
+                eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                eGenericMsgResponseCode = GenericMsgResponseCode.RESP_OK};
         }
 
         public OperationResult_t SendResetFactoryConfigurationCmd(uint u32NodeIndex, LibraryBlockingMode blokingMode)
         {
             return new OperationResult_t() {
-                eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                eGenericMsgResponseCode = GenericMsgResponseCode.msgRspOk};
+                eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                eGenericMsgResponseCode = GenericMsgResponseCode.RESP_OK};
         }
 
         public OperationResult_t SendSetChannelConfigurationCmd(uint u32NodeIndex, LibraryBlockingMode eBlockingMode, ChannelConfiguration_t cChannelCfg)
         {
             return new OperationResult_t() {
-                eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                eGenericMsgResponseCode = GenericMsgResponseCode.msgRspOk};
+                eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                eGenericMsgResponseCode = GenericMsgResponseCode.RESP_OK};
         }
 
         public OperationResult_t SendSetDateTime(uint u32NodeIndex, LibraryBlockingMode eBlockingMode, DateTime dateTime)
         {
             return new OperationResult_t() {
-                eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                eGenericMsgResponseCode = GenericMsgResponseCode.msgRspOk};
+                eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                eGenericMsgResponseCode = GenericMsgResponseCode.RESP_OK};
         }
 
         public OperationResult_t SendStartAcquisitionCmd(uint u32NodeIndex, LibraryBlockingMode blokingMode, uint globalNodeStart)
         {
             return new OperationResult_t() {
-                eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                eGenericMsgResponseCode = GenericMsgResponseCode.msgRspOk};
+                eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                eGenericMsgResponseCode = GenericMsgResponseCode.RESP_OK};
         }
 
         public OperationResult_t SendStartLegacyFwUpdate(uint u32NodeIndex, LibraryBlockingMode eBlockingMode)
         {
             return new OperationResult_t() {
-                eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                eGenericMsgResponseCode = GenericMsgResponseCode.msgRspOk};
+                eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                eGenericMsgResponseCode = GenericMsgResponseCode.RESP_OK};
         }
 
         public OperationResult_t SendStopAcquisitionCmd(uint u32NodeIndex, LibraryBlockingMode blokingMode)
         {
             return new OperationResult_t() {
-                eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                eGenericMsgResponseCode = GenericMsgResponseCode.msgRspOk};
+                eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                eGenericMsgResponseCode = GenericMsgResponseCode.RESP_OK};
         }
 
         public OperationResult_t SendGetChannelNameStringCmd(uint u32NodeIndex, LibraryBlockingMode blokingMode, byte channelIndex, ref String channelName)
@@ -438,15 +481,15 @@ namespace MimeNix.Model
             else
             {
                 return new OperationResult_t() {
-                    eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                    eGenericMsgResponseCode = GenericMsgResponseCode.rspInvalidData};
+                    eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                    eGenericMsgResponseCode = GenericMsgResponseCode.RESP_WRONG_PARAM};
             }
 
             
 
             return new OperationResult_t() {
-                eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                eGenericMsgResponseCode = GenericMsgResponseCode.msgRspOk};
+                eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                eGenericMsgResponseCode = GenericMsgResponseCode.RESP_OK};
         }
 
         public OperationResult_t SendSetChannelNameStringCmd(uint u32NodeIndex, LibraryBlockingMode blokingMode, byte channelIndex, string channelName)
@@ -460,16 +503,16 @@ namespace MimeNix.Model
             }
             else { 
                 return new OperationResult_t() {
-                    eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                    eGenericMsgResponseCode = GenericMsgResponseCode.rspInvalidData};
+                    eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                    eGenericMsgResponseCode = GenericMsgResponseCode.RESP_WRONG_PARAM};
             }
             
 
           
 
             return new OperationResult_t() {
-                eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                eGenericMsgResponseCode = GenericMsgResponseCode.msgRspOk};
+                eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                eGenericMsgResponseCode = GenericMsgResponseCode.RESP_OK};
         }
 
         public OperationResult_t SendSetNodeNameStringCmd(uint u32NodeIndex, LibraryBlockingMode blokingMode, string nodeName)
@@ -477,8 +520,8 @@ namespace MimeNix.Model
             this.nodeName = nodeName;
 
             return new OperationResult_t() {
-                eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                eGenericMsgResponseCode = GenericMsgResponseCode.msgRspOk};
+                eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                eGenericMsgResponseCode = GenericMsgResponseCode.RESP_OK};
         }
 
         /// <summary>
@@ -492,8 +535,8 @@ namespace MimeNix.Model
             cAS4NodeConfig.u8TerminationEnabled = cNodeCfg.u8TerminationEnabled;
 
             return new OperationResult_t() {
-                eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                eGenericMsgResponseCode = GenericMsgResponseCode.msgRspOk};
+                eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                eGenericMsgResponseCode = GenericMsgResponseCode.RESP_OK};
         }
 
         public OperationResult_t SendGetNodeConfigurationAS4Cmd(uint u32NodeIndex, LibraryBlockingMode eBlockingMode, ref NodeUserConfigurationParameters_AS4_t cNodeCfg)
@@ -502,22 +545,22 @@ namespace MimeNix.Model
             cNodeCfg.u8MultifileEnabled = cAS4NodeConfig.u8MultifileEnabled;
             cNodeCfg.u8TerminationEnabled = cAS4NodeConfig.u8TerminationEnabled;
             return new OperationResult_t() {
-                eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                eGenericMsgResponseCode = GenericMsgResponseCode.msgRspOk};
+                eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                eGenericMsgResponseCode = GenericMsgResponseCode.RESP_OK};
         }
 
         public OperationResult_t SendSetZeroCmd(uint u32NodeIndex, LibraryBlockingMode eBlockingMode, byte u8ChannelIndex)
         {
             return new OperationResult_t() {
-                eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                eGenericMsgResponseCode = GenericMsgResponseCode.msgRspOk};
+                eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                eGenericMsgResponseCode = GenericMsgResponseCode.RESP_OK};
         }
 
         public OperationResult_t SendRemoveZeroCmd(uint u32NodeIndex, LibraryBlockingMode eBlockingMode, byte u8ChannelIndex)
         {
             return new OperationResult_t() {
-                eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                eGenericMsgResponseCode = GenericMsgResponseCode.msgRspOk};
+                eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                eGenericMsgResponseCode = GenericMsgResponseCode.RESP_OK};
         }
 
         /// <summary>
@@ -533,8 +576,8 @@ namespace MimeNix.Model
                 (uint)rand.Next(0, 100),
             };
             return new OperationResult_t() {
-                eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                eGenericMsgResponseCode = GenericMsgResponseCode.msgRspOk};
+                eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                eGenericMsgResponseCode = GenericMsgResponseCode.RESP_OK};
         }
 
         public void SendGetValueString(uint u32NodeIndex, LibraryBlockingMode eBlockingMode, byte u8channelindex, uint u32LastBackgroundRecord, ref string LastBackgroundRecord)
@@ -553,8 +596,8 @@ namespace MimeNix.Model
             u32NodeIDList = new uint[]{1,2,3};
 
             return new OperationResult_t() {
-                eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                eGenericMsgResponseCode = GenericMsgResponseCode.msgRspOk};
+                eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                eGenericMsgResponseCode = GenericMsgResponseCode.RESP_OK};
         }
 
         public OperationResult_t SendGetSystemNodeCountCmd(LibraryBlockingMode eBlockingMode, ref byte u8NodeCount)
@@ -562,8 +605,8 @@ namespace MimeNix.Model
             u8NodeCount = 3;
 
             return new OperationResult_t() {
-                eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                eGenericMsgResponseCode = GenericMsgResponseCode.msgRspOk};
+                eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                eGenericMsgResponseCode = GenericMsgResponseCode.RESP_OK};
         }
 
         /// <summary>
@@ -635,8 +678,8 @@ namespace MimeNix.Model
                 fileInfo.cChannelConfiguration_1.u64LowFrequencySamplingPeriod = 0;
                 fileInfo.cChannelConfiguration_1.eChannelIndex = 1;
                 fileInfo.cChannelConfiguration_1.u8IsEnabled = 1;
-                fileInfo.cChannelConfiguration_1.eCfgPreset = ChannelCfgPreset_t.ChannelCfg_Threshold;
-                fileInfo.cChannelConfiguration_1.eMode = ChannelMode_t.ChannelMode_AlwaysOn;
+                fileInfo.cChannelConfiguration_1.eCfgPreset = ChannelCfgPreset_t.CFG_LINEAR_POSITION_25MM;
+                fileInfo.cChannelConfiguration_1.eMode = ChannelMode_t.CH_MODE_VOLT1;
                 fileInfo.cChannelConfiguration_1.u8SensorsPowerSupplyEnabled = 0;
                 fileInfo.cChannelConfiguration_1.u64LowFrequencySamplingPeriod = 10000;
                 fileInfo.cChannelConfiguration_1.u64HighFrequencySamplingPeriod = 1000;
@@ -656,8 +699,8 @@ namespace MimeNix.Model
                 fileInfo.cChannelConfiguration_2.u64LowFrequencySamplingPeriod = 0;
                 fileInfo.cChannelConfiguration_2.eChannelIndex = 2;
                 fileInfo.cChannelConfiguration_2.u8IsEnabled = 0;
-                fileInfo.cChannelConfiguration_2.eCfgPreset = ChannelCfgPreset_t.ChannelCfg_Threshold;
-                fileInfo.cChannelConfiguration_2.eMode = ChannelMode_t.ChannelMode_AlwaysOn;
+                fileInfo.cChannelConfiguration_2.eCfgPreset = ChannelCfgPreset_t.CFG_LINEAR_POSITION_25MM;
+                fileInfo.cChannelConfiguration_2.eMode = ChannelMode_t.CH_MODE_VOLT1;
                 fileInfo.cChannelConfiguration_2.u8SensorsPowerSupplyEnabled = 0;
                 fileInfo.cChannelConfiguration_2.u64LowFrequencySamplingPeriod = 0;
                 fileInfo.cChannelConfiguration_2.u64HighFrequencySamplingPeriod = 0;
@@ -677,8 +720,8 @@ namespace MimeNix.Model
                 fileInfo.cChannelConfiguration_3.u64LowFrequencySamplingPeriod = 0;
                 fileInfo.cChannelConfiguration_3.eChannelIndex = 3;
                 fileInfo.cChannelConfiguration_3.u8IsEnabled = 0;
-                fileInfo.cChannelConfiguration_3.eCfgPreset = ChannelCfgPreset_t.ChannelCfg_Threshold;
-                fileInfo.cChannelConfiguration_3.eMode = ChannelMode_t.ChannelMode_AlwaysOn;
+                fileInfo.cChannelConfiguration_3.eCfgPreset = ChannelCfgPreset_t.CFG_LINEAR_POSITION_25MM;
+                fileInfo.cChannelConfiguration_3.eMode = ChannelMode_t.CH_MODE_VOLT1;
                 fileInfo.cChannelConfiguration_3.u8SensorsPowerSupplyEnabled = 0;
                 fileInfo.cChannelConfiguration_3.u64LowFrequencySamplingPeriod = 0;
                 fileInfo.cChannelConfiguration_3.u64HighFrequencySamplingPeriod = 0;
@@ -698,8 +741,8 @@ namespace MimeNix.Model
                 fileInfo.cChannelConfiguration_4.u64LowFrequencySamplingPeriod = 0;
                 fileInfo.cChannelConfiguration_4.eChannelIndex = 4;
                 fileInfo.cChannelConfiguration_4.u8IsEnabled = 0;
-                fileInfo.cChannelConfiguration_4.eCfgPreset = ChannelCfgPreset_t.ChannelCfg_Threshold;
-                fileInfo.cChannelConfiguration_4.eMode = ChannelMode_t.ChannelMode_AlwaysOn;
+                fileInfo.cChannelConfiguration_4.eCfgPreset = ChannelCfgPreset_t.CFG_LINEAR_POSITION_25MM;
+                fileInfo.cChannelConfiguration_4.eMode = ChannelMode_t.CH_MODE_VOLT1;
                 fileInfo.cChannelConfiguration_4.u8SensorsPowerSupplyEnabled = 0;
                 fileInfo.cChannelConfiguration_4.u64LowFrequencySamplingPeriod = 0;
                 fileInfo.cChannelConfiguration_4.u64HighFrequencySamplingPeriod = 0;
@@ -724,7 +767,7 @@ namespace MimeNix.Model
                 fileInfo.cFileMarker.u8Spare0 = 0;
                 fileInfo.cFileMarker.u8Spare1 = 0;
                 fileInfo.cFileMarker.u8Spare2 = 0;
-                result.eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success;
+                result.eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK;
             }
             else
             {
@@ -732,8 +775,8 @@ namespace MimeNix.Model
                 // communication timeout plus NotFound, and fileInfo is left untouched. On success
                 // only the communication code is set, so the message response code keeps the
                 // default value of the result struct.
-                result.eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Canceled_Comunication_Timeout;
-                result.eGenericMsgResponseCode = GenericMsgResponseCode.msgRspNotFound;
+                result.eComunicationOpReturnCode = OpComunicationReturnCode.OP_TIMEOUT;
+                result.eGenericMsgResponseCode = GenericMsgResponseCode.RESP_FILE_NOT_FOUND;
             }
             return result;
         }
@@ -777,8 +820,8 @@ namespace MimeNix.Model
             };
             return new OperationResult_t()
             {
-                eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                eGenericMsgResponseCode = GenericMsgResponseCode.msgRspOk
+                eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                eGenericMsgResponseCode = GenericMsgResponseCode.RESP_OK
             };
         }
 
@@ -788,8 +831,8 @@ namespace MimeNix.Model
             cTM1NodeConfig.u8SaveDistributedFiles = cNodeCfg.u8SaveDistributedFiles;
             cTM1NodeConfig.u8Spare1 = cNodeCfg.u8Spare1;
             return new OperationResult_t() {
-                eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                eGenericMsgResponseCode = GenericMsgResponseCode.msgRspOk};
+                eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                eGenericMsgResponseCode = GenericMsgResponseCode.RESP_OK};
         }
 
         /// <summary>
@@ -802,13 +845,13 @@ namespace MimeNix.Model
             cNodeCfg.u8SaveDistributedFiles = cTM1NodeConfig.u8SaveDistributedFiles;
             cNodeCfg.u8Spare1 = cTM1NodeConfig.u8Spare1;
             return new OperationResult_t() {
-                eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                eGenericMsgResponseCode = GenericMsgResponseCode.msgRspOk};
+                eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                eGenericMsgResponseCode = GenericMsgResponseCode.RESP_OK};
         }
 
         public OperationResult_t SendGetNodeStatusAS4Cmd(uint u32NodeIndex, LibraryBlockingMode eBlockingMode, ref NodeStatus_AS4_t pcNodeStatusInfo)
         {
-            pcNodeStatusInfo.eNodeStatus = NodeStatus_t.NodeStatus_Ok;
+            pcNodeStatusInfo.eNodeStatus = NodeStatus_t.NODE_STATUS_IDLE;
             pcNodeStatusInfo.u8InternalBatteryPercentage = 100;
             pcNodeStatusInfo.cMemoryInfo.u32FreeMemory = 512;
             pcNodeStatusInfo.cMemoryInfo.u32TotalMemorySize = 1024;
@@ -822,42 +865,42 @@ namespace MimeNix.Model
             pcNodeStatusInfo.cMemoryInfo.u8ErasingPercentage = u8ErasingPercentage;
 
             return new OperationResult_t() {
-                eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                eGenericMsgResponseCode = GenericMsgResponseCode.msgRspOk };
+                eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                eGenericMsgResponseCode = GenericMsgResponseCode.RESP_OK };
         }
 
         public OperationResult_t SendGetNodeStatusTM1Cmd(uint u32NodeIndex, LibraryBlockingMode eBlockingMode, ref NodeStatus_TM1_t pcNodeStatusInfo)
         {
-            pcNodeStatusInfo.eNodeStatus = NodeStatus_t.NodeStatus_Ok;
+            pcNodeStatusInfo.eNodeStatus = NodeStatus_t.NODE_STATUS_IDLE;
             pcNodeStatusInfo.u8InternalBatteryPercentage = 100;
             // Advances the shared erase counter even though the TM1 status it returns carries no
             // erase percentage. A TM1 status poll therefore shifts the value the next AS4 or
             // generic status call reports.
             u8ErasingPercentage = (byte)((u8ErasingPercentage + 10) % (100 + 10));
             return new OperationResult_t() {
-                eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                eGenericMsgResponseCode = GenericMsgResponseCode.msgRspOk};
+                eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                eGenericMsgResponseCode = GenericMsgResponseCode.RESP_OK};
         }
 
         public OperationResult_t SendStartUploadCmd(uint u32NodeIndex, LibraryBlockingMode blokingMode)
         {
             return new OperationResult_t() {
-                eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                eGenericMsgResponseCode = GenericMsgResponseCode.msgRspOk};
+                eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                eGenericMsgResponseCode = GenericMsgResponseCode.RESP_OK};
         }
 
         public OperationResult_t SendStopUploadCmd(uint u32NodeIndex, LibraryBlockingMode blokingMode)
         {
             return new OperationResult_t() {
-                eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                eGenericMsgResponseCode = GenericMsgResponseCode.msgRspOk};
+                eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                eGenericMsgResponseCode = GenericMsgResponseCode.RESP_OK};
         }
 
         public OperationResult_t SendNodeIdentifyCmd(uint u32NodeIndex, LibraryBlockingMode blokingMode)
         {
             return new OperationResult_t() {
-                eComunicationOpReturnCode = OpComunicationReturnCode.OpCom_Success,
-                eGenericMsgResponseCode = GenericMsgResponseCode.msgRspOk};
+                eComunicationOpReturnCode = OpComunicationReturnCode.OP_EXE_OK,
+                eGenericMsgResponseCode = GenericMsgResponseCode.RESP_OK};
         }
     }
 }

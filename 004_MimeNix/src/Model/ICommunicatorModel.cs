@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System;
 using System.Runtime.InteropServices;
-using OblaZa.AltaroBusProtocol;
-using OblaZa.AltaroBusAPI;
+using static OblaZa.AltaroBusProtocol;
+using static OblaZa.AltaroBusAPI;
 using MimeNix.Data;
 
 namespace MimeNix.Model

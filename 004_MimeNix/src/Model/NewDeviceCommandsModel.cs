@@ -27,9 +27,9 @@ namespace MimeNix.Model
         public void GetFilesCount(NodeDataBase node)
         {
             uint filesCount = 0;
-            var result = communicatorModel.SendGetFileRecordCountCmd(node.NodeId, OblaZa.AltaroBusProtocol.LibraryBlockingMode.BLOCKING_MODE, ref filesCount);
+            var result = communicatorModel.SendGetFileRecordCountCmd(node.NodeId, OblaZa.AltaroBusProtocol.LibraryBlockingMode.BLOCKING, ref filesCount);
             // On failure the node keeps its previous FilesCount.
-            if (result.eComunicationOpReturnCode == OblaZa.AltaroBusAPI.OpComunicationReturnCode.OP_COMM_RETVAL_SUCCESS)
+            if (result.eComunicationOpReturnCode == OblaZa.AltaroBusAPI.OpComunicationReturnCode.OP_EXE_OK)
             {
                 node.FilesCount = filesCount;
             }
@@ -45,7 +45,7 @@ namespace MimeNix.Model
             IList<NewFileData> result = new List<NewFileData>();
             // One struct is reused for every file, so each field is reset on each loop below,
             // which stops one file's values from carrying over to the next.
-            var fileInfo = new AltaroBusAPI.CompactFileInfo { cStartTimeStamp = new AltaroBusAPI.timestamp_t(), cStopTimeStamp = new AltaroBusAPI.timestamp_t(), u64SampleCount = 0, cFileMarker = new AltaroBusAPI.FileMarkerInfo_t() };
+            var fileInfo = new AltaroBusAPI.CompactFileInfo { cStartTimeStamp = new AltaroBusAPI.SystemCalendar(), cStopTimeStamp = new AltaroBusAPI.SystemCalendar(), u64SampleCount = 0, cFileMarker = new AltaroBusAPI.FileMarkerInfo_t() };
             NewFileData aux;
             uint index = 0;
             try
@@ -77,12 +77,12 @@ namespace MimeNix.Model
                     fileInfo.cFileMarker.u8Spare1 = 0;
                     fileInfo.cFileMarker.u8Spare2 = 0;
 
-                    var response = communicatorModel.SendGetFileRecordInfoCompactCmd(nodeId, index, OblaZa.AltaroBusProtocol.LibraryBlockingMode.BLOCKING_MODE, ref fileInfo);
+                    var response = communicatorModel.SendGetFileRecordInfoCompactCmd(nodeId, index, OblaZa.AltaroBusProtocol.LibraryBlockingMode.BLOCKING, ref fileInfo);
                     // A new entry is made for each index. If the request fails with an error other
                     // than no file found, the entry is still added, with default dates and counts
                     // but with thresholds.
                     aux = new NewFileData();
-                    if (response.eComunicationOpReturnCode == OblaZa.AltaroBusAPI.OpComunicationReturnCode.OP_COMM_RETVAL_SUCCESS)
+                    if (response.eComunicationOpReturnCode == OblaZa.AltaroBusAPI.OpComunicationReturnCode.OP_EXE_OK)
                     {
                         aux.FileIndex = index;
                         // The year is stored as an offset from 1900. Zero months or days from the
@@ -112,7 +112,7 @@ namespace MimeNix.Model
                     {
                         // No file found ends the listing early and returns the entries gathered so
                         // far, without an entry for this index.
-                        if (response.eGenericMsgResponseCode == OblaZa.AltaroBusAPI.GenericMsgResponseCode.GENERIC_MSG_RESPONSE_NO_FILE_FOUND)
+                        if (response.eGenericMsgResponseCode == OblaZa.AltaroBusAPI.GenericMsgResponseCode.RESP_FILE_NOT_FOUND)
                         {
                             Console.WriteLine("SendGetFileRecordInfoCmd -> ReturnCode:" + response.eGenericMsgResponseCode.ToString() + " ResponseCode:" + response.eComunicationOpReturnCode.ToString());
                             return result;

@@ -1,5 +1,6 @@
 using System;
 using System.Linq.Expressions;
+using GalaSoft.MvvmLight;
 
 namespace StandardUtility.MVVM
 {
