@@ -156,8 +156,9 @@ namespace MimeNix.Model
             lock (communicatorModel.Sync)
             {
                 // The path is passed as ASCII bytes, so non-ASCII characters in the path become
-                // '?'. The last argument is 1 for a distributed file and 0 otherwise.
-                FileUtility.ExportFileContentToFile_C(node.NodeId, fileIndex, Encoding.ASCII.GetBytes(filePath.ToArray()), distribuitedFile ? (byte)1 : (byte)0);
+                // '?'. The native side reads a C string, so a terminating zero follows. The last
+                // argument is 1 for a distributed file and 0 otherwise.
+                FileUtility.ExportFileContentToFile_C(node.NodeId, fileIndex, Encoding.ASCII.GetBytes(filePath + "\0"), distribuitedFile ? (byte)1 : (byte)0);
             }
             // The file read back is the one the export has just written, so reading must come
             // after the export returns.
