@@ -4,7 +4,9 @@
  * structs laid out as the C# declarations (Pack = 1). A plain simulated bus stands in for the
  * sensor nodes: the nodes come from ALTAROBUS_NODES ("id:type,id:type", by default
  * "1:ALTARO AS4,2:ALTARO TM1"), what is set is what is read back, each channel has a 24-bit raw
- * reading that changes with time, and an acquisition stores a file of samples.
+ * reading that changes with time, and an acquisition stores a file of samples. A node that refuses
+ * a command answers its response code with OP_WRONG_PARAMETERS; nothing answers (OP_TIMEOUT)
+ * before s16AltaroBusInit and for a node that is not on the bus.
  */
 #include <pthread.h>
 #include <stdint.h>
@@ -105,7 +107,7 @@ typedef struct {
     void (*sendData)(uint8_t *buffer, uint32_t length);
 } Uart;
 
-enum { OP_EXE_OK = 0x0001, OP_TIMEOUT = 0x0F02 };
+enum { OP_EXE_OK = 0x0001, OP_TIMEOUT = 0x0F02, OP_WRONG_PARAMETERS = 0x0F04 };
 enum {
     RESP_OK = 1, RESP_ERR_ACQ_RUNNING = 3, RESP_WRONG_PARAM = 4, RESP_FILE_NOT_FOUND = 5,
     RESP_DATA_RECORD_NOT_FOUND = 6, RESP_ERR_ACQ_IDLE = 8, RESP_UNSUPPORTED_COMMAND = 0xF001
@@ -251,9 +253,10 @@ static Node *findNode(uint32_t id)
     return NULL;
 }
 
+/* A node's answer; a refusal is a fault whose operation did not execute. */
 static OperationResult_t answer(uint32_t generic)
 {
-    OperationResult_t r = { 0, OP_EXE_OK, generic };
+    OperationResult_t r = { generic != RESP_OK, generic == RESP_OK ? OP_EXE_OK : OP_WRONG_PARAMETERS, generic };
     return r;
 }
 
