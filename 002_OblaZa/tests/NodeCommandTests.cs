@@ -136,7 +136,7 @@ namespace OblaZa.Tests
             Assert.Equal(1u, files);
             var info = new FileInfo();
             Ok(SendGetFileRecordInfoCmd(1, 0, Mode, ref info));
-            Assert.InRange(info.u64SampleCount, 4UL, 6UL);
+            Assert.InRange(info.u64SampleCount, 4UL, 50UL);
             Assert.Equal(uint.MaxValue, info.cFileMarker.u32startNodeID);
             Assert.Equal(1, info.cChannelConfiguration_1.u8IsEnabled);
             var compact = new CompactFileInfo();

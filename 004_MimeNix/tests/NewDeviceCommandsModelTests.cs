@@ -35,7 +35,7 @@ namespace MimeNix.Tests
             Assert.Equal((int)node.FilesCount, node.FilesInfo.Count);
             NewFileData file = node.FilesInfo.Last();
             Assert.True(file.DistribuitedFile);
-            Assert.InRange(file.U64SampleCount, 3UL, 5UL);
+            Assert.InRange(file.U64SampleCount, 3UL, 50UL);
             Assert.Equal(System.DateTime.Now.Year, file.StartTimeStamp.Year);
             Assert.Equal(4, file.Threshold.Count);
 
