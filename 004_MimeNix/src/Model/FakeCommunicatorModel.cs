@@ -7,7 +7,7 @@ using System.Collections.Generic;
 namespace MimeNix.Model
 {
     /// <summary>
-    /// Hardware-free ICommunicatorModel. Apart from the file and channel index checks, every
+    /// Hardware-free ICommunicatorModel. Apart from the file, channel and node index checks, every
     /// command reports success. State written through the setters lives only in this instance.
     /// </summary>
     public class FakeCommunicatorModel : ICommunicatorModel
