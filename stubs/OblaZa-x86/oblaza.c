@@ -145,7 +145,6 @@ typedef struct {
     NodeUserConfigurationParameters_TM1_t tm1;
     int64_t clockOffsetMs;
     int running, uploading, bootloader;
-    int64_t identifyUntilMs;
     StoredFile *files;
     uint32_t fileCount;
 } Node;
@@ -157,7 +156,6 @@ static int nodesBuilt;
 static int initialized;
 static int tcpMode;
 static Uart tcpInterface;
-static unsigned long drainedBytes;
 
 static int64_t nowMs(void)
 {
@@ -428,7 +426,7 @@ EXPORT int16_t SerialDriverRun(Uart *uart)
     if (!link.getBuffer)
         return 0;
     for (int i = 0; i < 64 && link.getBuffer(buffer, &length); i++)
-        drainedBytes += length;
+        ;
     return 0;
 }
 
@@ -616,14 +614,28 @@ static int startFile(Node *node, FileMarkerInfo_t marker)
     return 1;
 }
 
+/* Whether a node that answers is acquiring: a broadcast start or erase then changes nothing. */
+static int anyRunning(void)
+{
+    for (int i = 0; i < nodeCount; i++)
+        if (!nodes[i].bootloader && nodes[i].running)
+            return 1;
+    return 0;
+}
+
+/* The time between samples: the low-frequency period of the first enabled channel. */
+static int64_t filePeriodMs(const StoredFile *file)
+{
+    int first = firstEnabled(file->ch);
+    int64_t period = first < 0 ? 1000 : samplingMs(&file->ch[first]);
+    return period > 0 ? period : 1;
+}
+
 static void closeFile(Node *node)
 {
     StoredFile *file = &node->files[node->fileCount - 1];
-    int first = firstEnabled(file->ch);
-    int64_t period = first < 0 ? 1000 : samplingMs(&file->ch[first]);
+    int64_t period = filePeriodMs(file);
     int64_t count;
-    if (period <= 0)
-        period = 1;
     file->stopMs = nowMs() + node->clockOffsetMs;
     count = (file->stopMs - file->startMs) / period;
     count = count < 1 ? 1 : count > MAX_SAMPLES ? MAX_SAMPLES : count;
@@ -644,10 +656,7 @@ EXPORT OperationResult_t SendStartAcquisitionCmd(uint32_t id, FileMarkerInfo_t m
     OperationResult_t result = noAnswer();
     pthread_mutex_lock(&lock);
     if (id == 0 && initialized) {
-        result = answer(RESP_OK);
-        for (int i = 0; i < nodeCount; i++)
-            if (!nodes[i].bootloader && nodes[i].running)
-                result = answer(RESP_ERR_ACQ_RUNNING);
+        result = answer(anyRunning() ? RESP_ERR_ACQ_RUNNING : RESP_OK);
         for (int i = 0; i < nodeCount && result.generic == RESP_OK; i++)
             if (!nodes[i].bootloader)
                 startFile(&nodes[i], marker);
@@ -759,10 +768,7 @@ EXPORT OperationResult_t SendEraseDataMemoryCmd(uint32_t id, int mode)
     OperationResult_t result = noAnswer();
     pthread_mutex_lock(&lock);
     if (id == 0 && initialized) {
-        result = answer(RESP_OK);
-        for (int i = 0; i < nodeCount; i++)
-            if (!nodes[i].bootloader && nodes[i].running)
-                result = answer(RESP_ERR_ACQ_RUNNING);
+        result = answer(anyRunning() ? RESP_ERR_ACQ_RUNNING : RESP_OK);
         for (int i = 0; i < nodeCount && result.generic == RESP_OK; i++)
             if (!nodes[i].bootloader)
                 eraseFiles(&nodes[i]);
@@ -892,7 +898,6 @@ EXPORT OperationResult_t SendStopUploadCmd(uint32_t id, int mode)
 EXPORT OperationResult_t SendNodeIdentifyCmd(uint32_t id, int mode)
 {
     BEGIN(id)
-    node->identifyUntilMs = nowMs() + 10000;
     REPLY(RESP_OK);
     END
 }
@@ -987,15 +992,12 @@ EXPORT int16_t ExportFileContentToFile_C(uint32_t id, uint32_t index, const char
                     fprintf(out, ";Node %u %s", owners[p]->id, name);
             }
     fputs("\n", out);
-    int first = firstEnabled(parts[0]->ch);
-    int64_t period = first < 0 ? 1000 : samplingMs(&parts[0]->ch[first]);
+    int64_t period = filePeriodMs(parts[0]);
     for (uint64_t i = 0; i < parts[0]->sampleCount; i++) {
-        int64_t ms = parts[0]->startMs + (int64_t)i * (period > 0 ? period : 1);
-        time_t seconds = (time_t)(ms / 1000);
-        struct tm tm;
-        localtime_r(&seconds, &tm);
-        fprintf(out, "%04d-%02d-%02d %02d:%02d:%02d.%03d", tm.tm_year + 1900, tm.tm_mon + 1, tm.tm_mday, tm.tm_hour,
-                tm.tm_min, tm.tm_sec, (int)(ms % 1000));
+        SystemCalendar at;
+        calendar(parts[0]->startMs + (int64_t)i * period, &at);
+        fprintf(out, "%04d-%02d-%02d %02d:%02d:%02d.%03d", at.year + 1900, at.month, at.day, at.hour, at.min, at.sec,
+                at.ms);
         for (int p = 0; p < partCount; p++)
             for (int c = 0; c < 4; c++)
                 if (parts[p]->ch[c].isEnabled) {
