@@ -99,6 +99,7 @@ namespace OblaZa.Tests
             off.u8IsEnabled = 0;
             Ok(SendSetChannelConfigurationCmd(1, Mode, off));
             Assert.Equal("disabled", FileUtility.GetChannelValueString(1, 4, 5));
+            Assert.Equal("(N/A)", FileUtility.GetChannelValueString(9, 4, 5));
         }
 
         [Fact]
@@ -110,6 +111,7 @@ namespace OblaZa.Tests
             ChannelConfiguration_t cfg = Channel(2);
             Assert.Equal(ChannelCfgPreset_t.CFG_CUSTOM, cfg.eCfgPreset);
             Assert.Equal(CustomSensorElectricalType_t.EL_DISPLACEMENT, cfg.cCustomSensorCfg.eElectricalType);
+            Assert.Equal("(N/A)", FileUtility.GetChannelCustumValueString(9, 2, CustomSensorElectricalType_t.EL_DISPLACEMENT));
         }
 
         [Fact]

@@ -307,7 +307,10 @@ namespace MimeNix.Data
             struc.eChannelIndex = classValue.eChannelIndex;
             struc.u8IsEnabled = classValue.u8IsEnabled;
             struc.eCfgPreset = classValue.eCfgPreset;
+            struc.eMode = classValue.eMode;
             struc.u64LowFrequencySamplingPeriod = classValue.u64LowFrequencySamplingPeriod;
+            struc.u32PreTriggerStorageTime = classValue.u32PreTriggerStorageTime;
+            struc.u32PostTriggerStorageTime = classValue.u32PostTriggerStorageTime;
                                          
             struc.u8SensorValueIsInverted = classValue.U8SensorValueIsInverted;
             
@@ -444,7 +447,10 @@ namespace MimeNix.Data
             clas.eChannelIndex = structValue.eChannelIndex;
             clas.u8IsEnabled = structValue.u8IsEnabled;
             clas.eCfgPreset = structValue.eCfgPreset;
+            clas.eMode = structValue.eMode;
             clas.u64LowFrequencySamplingPeriod = structValue.u64LowFrequencySamplingPeriod;
+            clas.u32PreTriggerStorageTime = structValue.u32PreTriggerStorageTime;
+            clas.u32PostTriggerStorageTime = structValue.u32PostTriggerStorageTime;
             clas.u8SensorValueIsInverted = structValue.u8SensorValueIsInverted;
 
 

@@ -69,6 +69,8 @@ namespace MimeNix.Data
             {
                 u32TotalMemorySize = value;
                 RaisePropertyChanged("U32TotalMemorySize");
+                // FreeMemoryPercentage is computed from U32TotalMemorySize too.
+                RaisePropertyChanged("FreeMemoryPercentage");
             }
         }
                      
@@ -96,8 +98,8 @@ namespace MimeNix.Data
         }
         /// <summary>
         /// Computed as 100 × used / total in float arithmetic. For example, 250 used of 1000 total
-        /// gives 25. A total of 0 gives infinity or NaN rather than an exception. It is not
-        /// re-announced when U32TotalMemorySize changes.
+        /// gives 25. A total of 0 gives infinity or NaN rather than an exception. It is
+        /// re-announced when U32UsedMemory or U32TotalMemorySize changes.
         /// </summary>
         public float FreeMemoryPercentage
         {

@@ -19,6 +19,9 @@ namespace MimeNix.Data.Tests
                 ELowFrequencySamplingUnit = SamplingUnit_t.SAMPLING_MS,
                 F32AbsoluteThresholdMax = 7.5f,
                 U8AbsoluteThresholdMaxEnabled = 1,
+                eMode = ChannelMode_t.CH_MODE_VOLT2,
+                u32PreTriggerStorageTime = 30,
+                u32PostTriggerStorageTime = 60,
             };
             model.CCustomSensorCfg.S8UdmString = "°C";
             model.CCustomSensorCfg.EElectricalType = CustomSensorElectricalType_t.EL_DISPLACEMENT;
@@ -28,6 +31,7 @@ namespace MimeNix.Data.Tests
             Assert.Equal(new byte[] { 1, (byte)'C', 32, 32, 32 }, new[] { s.cCustomSensorCfg.s8UdmString_ch0, s.cCustomSensorCfg.s8UdmString_ch1, s.cCustomSensorCfg.s8UdmString_ch2, s.cCustomSensorCfg.s8UdmString_ch3, s.cCustomSensorCfg.s8UdmString_ch4 });
             Assert.Equal(250UL, s.u64LowFrequencySamplingPeriod);
             Assert.Equal(7.5f, s.f32AbsoluteThresholdMax);
+            Assert.Equal(new object[] { ChannelMode_t.CH_MODE_VOLT2, 30u, 60u }, new object[] { s.eMode, s.u32PreTriggerStorageTime, s.u32PostTriggerStorageTime });
 
             NewChannelConfiguration back = s.GetClass();
             Assert.Equal("°C   ", back.CCustomSensorCfg.S8UdmString);
@@ -36,6 +40,7 @@ namespace MimeNix.Data.Tests
             Assert.Equal(CustomSensorElectricalType_t.EL_DISPLACEMENT, back.CCustomSensorCfg.EElectricalType);
             Assert.Equal(10f, back.CCustomSensorCfg.CustomCalibrationPointA.F32PhysicalValue);
             Assert.Equal(1, back.U8AbsoluteThresholdMaxEnabled);
+            Assert.Equal(new object[] { ChannelMode_t.CH_MODE_VOLT2, 30u, 60u }, new object[] { back.eMode, back.u32PreTriggerStorageTime, back.u32PostTriggerStorageTime });
         }
 
         [Fact]

@@ -77,6 +77,9 @@ namespace MimeNix.Tests
             model.GetChannelThresholdFromFile(1, files - 1, ref thresholds);
             Assert.Equal(4, thresholds.Count);
             Assert.Equal(12.5f, thresholds[0].F32AbsoluteThresholdMax);
+            IList<NewChannelThreshold> missing = new List<NewChannelThreshold>();
+            model.GetChannelThresholdFromFile(1, files, ref missing);
+            Assert.Empty(missing);
         }
 
         [Fact]

@@ -1,3 +1,6 @@
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using MimeNix.Utility;
 using Xunit;
 using static MimeNix.Utility.MaterialDesignColor;
@@ -16,6 +19,18 @@ namespace MimeNix.Tests
                 Assert.NotEqual(first[i], first[(i + 1) % 10]);
                 Assert.Equal(first[i], ColorPicker.GetColor());
             }
+        }
+
+        [Fact]
+        public void ConcurrentCallersEachGetTheNextColor()
+        {
+            var counts = new int[2];
+            Task[] callers = Enumerable.Range(0, 4).Select(t => Task.Factory.StartNew(() =>
+            {
+                for (int i = 0; i < 250000; i++) Interlocked.Increment(ref counts[ColorPicker.GetColor() == MeterialDesignColors.DeepPurple ? 0 : 1]);
+            }, TaskCreationOptions.LongRunning)).ToArray();
+            Task.WaitAll(callers);
+            Assert.Equal(new[] { 500000, 500000 }, counts);
         }
 
         [Fact]

@@ -43,6 +43,7 @@ namespace StandardUtility.Tests
             string file = Path.GetTempFileName();
             XMLSerializer.SerializeToFile(sample, file);
             Assert.Equal(3, XMLSerializer.DeserializeFromFile<Sample>(file).Count);
+            Assert.Equal("3", System.Xml.Linq.XDocument.Load(file).Root.Element("Count").Value);
             Assert.Null(XMLSerializer.Deserialize<Sample>("<Sample><Count>x</Count>"));
             File.WriteAllText(file, "plain text");
             Assert.Null(XMLSerializer.DeserializeFromFile<Sample>(file));

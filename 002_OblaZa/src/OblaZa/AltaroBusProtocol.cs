@@ -18,8 +18,8 @@ namespace OblaZa
         public enum LibraryBlockingMode { BLOCKING = 1, NON_BLOCKING = 2 };
         /// <summary>
         /// Read by the worker loop on every pass. In NON_BLOCKING mode the worker pumps the native
-        /// protocol; in BLOCKING mode it does not. Only the serial Init sets it; the TCP init
-        /// leaves whatever value is already here.
+        /// protocol; in BLOCKING mode it does not. The serial Init sets it to the mode asked for;
+        /// the TCP init sets it back to NON_BLOCKING.
         /// </summary>
         static LibraryBlockingMode libraryBlockingMode = LibraryBlockingMode.NON_BLOCKING;
 
@@ -90,6 +90,7 @@ namespace OblaZa
 
             // Clearing the flag is what allows a later init to start a new worker.
             boProtocolIsInitialized = false;
+            stopWait.Dispose();
             stopWait = null;
             cancellationTokenSource = null;
 
@@ -174,6 +175,9 @@ namespace OblaZa
                 // always starts.
                 if (result == 0)
                 {
+                    // A mode left from an earlier serial session does not carry over.
+                    AltaroBusProtocol.libraryBlockingMode = LibraryBlockingMode.NON_BLOCKING;
+
                     // start thread
                     cancellationTokenSource = new CancellationTokenSource();
                     cancellationToken = cancellationTokenSource.Token;

@@ -113,7 +113,8 @@ namespace OblaZa
                     {
                         num = (byte)serialPort.BytesToRead;
                     }
-                    _ = serialPort.Read(u8_legnth_buffer, 0, num);
+                    // Read may return fewer bytes than were counted, so only what it read is handed on.
+                    num = (byte)serialPort.Read(u8_legnth_buffer, 0, num);
 
                     var intPtr = bufferPtr;
                     // Always copies the full 255-byte array to the native buffer, whatever count

@@ -65,9 +65,9 @@ namespace ObmeZo
 		/// <summary>
 		/// Reads the record info of one stored file and copies the four alarm thresholds of each of
 		/// its four channels. requestedThreshold must hold at least four elements, and channel 1
-		/// lands in element 0.
+		/// lands in element 0. The thresholds are valid only when the returned result is OP_EXE_OK.
 		/// </summary>
-		public static void GetChannelThresholdFromFile(uint u32NodeIndex,uint u32requestFileIndex,ref ChannelThreshold_t[] requestedThreshold)
+		public static AltaroBusAPI.OperationResult_t GetChannelThresholdFromFile(uint u32NodeIndex,uint u32requestFileIndex,ref ChannelThreshold_t[] requestedThreshold)
 		{
 			AltaroBusAPI.OperationResult_t sOpResult;
 			sOpResult.boOperationFault = 0;
@@ -264,6 +264,7 @@ namespace ObmeZo
 				requestedThreshold [i].f32RelativeThresholdMin = channelCfg [i].f32RelativeThresholdMin;
 				requestedThreshold [i].f32AbsoluteThresholdMin = channelCfg [i].f32AbsoluteThresholdMin;			
 			}
+			return sOpResult;
 		}
 
 		/// <summary>
@@ -302,7 +303,7 @@ namespace ObmeZo
 		/// <summary>
 		/// Reads the channel configuration from the node (blocking), then formats one raw sample
 		/// with the preset's scale, offset, unit and number of decimals. The number uses the
-		/// current culture's decimal separator.
+		/// current culture's decimal separator. A failed read gives "(N/A)".
 		/// </summary>
 		public static string GetChannelValueString(UInt32 u32NodeIndex, byte u8channelIndex, UInt32 u32sampleValue)
 		{
@@ -351,6 +352,8 @@ namespace ObmeZo
 			cChannelConfiguration.u8Spare2 = 0;
 			cChannelConfiguration.u8Spare3 = 0;
 			sOpResult = AltaroBusAPI.SendGetChannelConfigurationCmd(u32NodeIndex, u8channelIndex, AltaroBusProtocol.LibraryBlockingMode.BLOCKING, ref cChannelConfiguration);
+			if (sOpResult.eComunicationOpReturnCode != AltaroBusAPI.OpComunicationReturnCode.OP_EXE_OK)
+				return "(N/A)";
 			float s, o;
 			string udmstring, valuestring, sensstring;
 			switch (cChannelConfiguration.eCfgPreset)
@@ -555,9 +558,10 @@ namespace ObmeZo
 		/// <summary>
 		/// Returns the latest sample of a channel scaled to the displacement range. When
 		/// EL_DISPLACEMENT is requested and the channel is not yet custom displacement, it first
-		/// switches the channel on the node. Here u8channelIndex is 1-based against the four-entry
-		/// sample array. A value of 0 gives index -1 and anything above 4 runs past the end; both
-		/// throw IndexOutOfRangeException.
+		/// switches the channel on the node. A failed read, switch or last-values request gives
+		/// "(N/A)". Here u8channelIndex is 1-based against the four-entry sample array. A value of 0
+		/// that the node does not refuse gives index -1 and anything above 4 runs past the end;
+		/// both throw IndexOutOfRangeException.
 		/// </summary>
 		public static string GetChannelCustumValueString(UInt32 u32NodeIndex, byte u8channelIndex, AltaroBusAPI.CustomSensorElectricalType_t selectedElectricalType)
 		{
@@ -607,9 +611,8 @@ namespace ObmeZo
 			cChannelConfiguration.u8Spare2 = 0;
 			cChannelConfiguration.u8Spare3 = 0;
 			sOpResult = AltaroBusAPI.SendGetChannelConfigurationCmd(u32NodeIndex, u8channelIndex, AltaroBusProtocol.LibraryBlockingMode.BLOCKING, ref cChannelConfiguration);
-			// The last values of all channels are fetched before any mode switch below. The
-			// returned reading is therefore the one sampled under the configuration read above.
-			sOpResult = AltaroBusAPI.SendGetLastValuesCmd(u32NodeIndex, AltaroBusProtocol.LibraryBlockingMode.BLOCKING, tempSampleValues);
+			if (sOpResult.eComunicationOpReturnCode != AltaroBusAPI.OpComunicationReturnCode.OP_EXE_OK)
+				return "(N/A)";
 			if (selectedElectricalType == AltaroBusAPI.CustomSensorElectricalType_t.EL_DISPLACEMENT)
 			{
 				// Writes the changed configuration to the node. The local copy is changed too, so
@@ -618,9 +621,16 @@ namespace ObmeZo
 				{
 					cChannelConfiguration.eCfgPreset = AltaroBusAPI.ChannelCfgPreset_t.CFG_CUSTOM;
 					cChannelConfiguration.cCustomSensorCfg.eElectricalType = AltaroBusAPI.CustomSensorElectricalType_t.EL_DISPLACEMENT;
-					AltaroBusAPI.SendSetChannelConfigurationCmd(u32NodeIndex, AltaroBusProtocol.LibraryBlockingMode.BLOCKING, cChannelConfiguration);
+					sOpResult = AltaroBusAPI.SendSetChannelConfigurationCmd(u32NodeIndex, AltaroBusProtocol.LibraryBlockingMode.BLOCKING, cChannelConfiguration);
+					if (sOpResult.eComunicationOpReturnCode != AltaroBusAPI.OpComunicationReturnCode.OP_EXE_OK)
+						return "(N/A)";
 				}
 			}
+			// The last values of all channels are fetched after any mode switch above, so the
+			// returned reading is the one sampled under the configuration it is scaled for.
+			sOpResult = AltaroBusAPI.SendGetLastValuesCmd(u32NodeIndex, AltaroBusProtocol.LibraryBlockingMode.BLOCKING, tempSampleValues);
+			if (sOpResult.eComunicationOpReturnCode != AltaroBusAPI.OpComunicationReturnCode.OP_EXE_OK)
+				return "(N/A)";
 			if (cChannelConfiguration.eCfgPreset == AltaroBusAPI.ChannelCfgPreset_t.CFG_CUSTOM && cChannelConfiguration.cCustomSensorCfg.eElectricalType == AltaroBusAPI.CustomSensorElectricalType_t.EL_DISPLACEMENT)
 			{
 				// Only the low 24 bits are used. Full scale of 8388607 counts reads 2.40000.

@@ -782,13 +782,18 @@ namespace MimeNix.Model
         {
             // Four slots are allocated to match the four channels whose thresholds are read back.
             FileUtility.ChannelThreshold_t[] Thresholds = new FileUtility.ChannelThreshold_t[4];
+            AltaroBusAPI.OperationResult_t retVal;
             lock (Sync)
             {
                 //Read back thresholds data.
-                FileUtility.GetChannelThresholdFromFile(u32NodeIndex, u32requestFileIndex, ref Thresholds);
+                retVal = FileUtility.GetChannelThresholdFromFile(u32NodeIndex, u32requestFileIndex, ref Thresholds);
             }
-            // Every slot is appended to the caller's list, even if the library left some unset, so
-            // the list grows by four on each call. The list must not be null.
+            // A failed read adds nothing; otherwise all four slots are appended to the caller's
+            // list, so the list grows by four on each call. The list must not be null.
+            if (retVal.eComunicationOpReturnCode != AltaroBusAPI.OpComunicationReturnCode.OP_EXE_OK)
+            {
+                return;
+            }
             foreach (var item in Thresholds)
             {
                 requestedThreshold.Add(NewChannelThresholdExpand.GetClass(item));

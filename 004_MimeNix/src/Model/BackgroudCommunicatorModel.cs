@@ -131,9 +131,10 @@ namespace MimeNix.Model
                                 status.u8InternalBatteryPercentage = 0;
 
 
-                                // Success is judged here by the communication return code, whereas
-                                // the AS4 branch checks the generic message response code.
-                                if(communicatorModel.SendGetNodeStatusTM1Cmd(node.NodeId, LibraryBlockingMode.NON_BLOCKING, ref status).eComunicationOpReturnCode == OpComunicationReturnCode.OP_EXE_OK)
+                                // Success needs both the communication return code and, as in the
+                                // AS4 branch, the generic message response code.
+                                var response = communicatorModel.SendGetNodeStatusTM1Cmd(node.NodeId, LibraryBlockingMode.NON_BLOCKING, ref status);
+                                if(response.eComunicationOpReturnCode == OpComunicationReturnCode.OP_EXE_OK && response.eGenericMsgResponseCode == GenericMsgResponseCode.RESP_OK)
                                 {
                                     node.StatusInfo.U8InternalBatteryPercentage = status.u8InternalBatteryPercentage;
 

@@ -83,7 +83,8 @@ namespace MimeNix.Model
         /// </summary>
         OperationResult_t SendGetSystemNodeListCmd(LibraryBlockingMode eBlockingMode, byte u8NodeCount, ref uint[] u32NodeIDList);
         /// <summary>
-        /// Gives no OperationResult_t; the result arrives only through requestedThreshold.
+        /// Gives no OperationResult_t; the result arrives only through requestedThreshold, to which a
+        /// failed read adds nothing.
         /// </summary>
         void GetChannelThresholdFromFile(uint u32NodeIndex, uint u32requestFileIndex, ref IList<NewChannelThreshold> requestedThreshold);
         OperationResult_t SendSetNodeConfigurationTM1Cmd(uint u32NodeIndex, LibraryBlockingMode eBlockingMode, NodeUserConfigurationParameters_TM1_t cNodeCfg);

@@ -79,12 +79,12 @@ namespace MimeNix.Model
 
                     var response = communicatorModel.SendGetFileRecordInfoCompactCmd(nodeId, index, OblaZa.AltaroBusProtocol.LibraryBlockingMode.BLOCKING, ref fileInfo);
                     // A new entry is made for each index. If the request fails with an error other
-                    // than no file found, the entry is still added, with default dates and counts
-                    // but with thresholds.
+                    // than no file found, the entry is still added, with its index, default dates
+                    // and counts, and thresholds.
                     aux = new NewFileData();
+                    aux.FileIndex = index;
                     if (response.eComunicationOpReturnCode == OblaZa.AltaroBusAPI.OpComunicationReturnCode.OP_EXE_OK)
                     {
-                        aux.FileIndex = index;
                         // The year is stored as an offset from 1900. Zero months or days from the
                         // node make the DateTime constructor throw, and that exception leaves the
                         // method.

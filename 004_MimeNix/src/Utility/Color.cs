@@ -31,17 +31,21 @@ namespace MimeNix.Utility
 
         /// <summary>
         /// Returns the current entry and advances the index, wrapping to zero after the last one.
-        /// The read-increment-wrap is not atomic, so concurrent callers can receive the same color.
+        /// The read-increment-wrap runs under the lock, so concurrent callers each get the next
+        /// entry.
         /// </summary>
         public static MaterialDesignColor.MeterialDesignColors GetColor()
         {
-            int i = _i++;
+            lock (_lock)
+            {
+                int i = _i++;
 
-            // Wraps after incrementing so the stored index never reaches the array length; the
-            // returned value uses the pre-increment copy.
-            _i %= _colors.Length;
+                // Wraps after incrementing so the stored index never reaches the array length; the
+                // returned value uses the pre-increment copy.
+                _i %= _colors.Length;
 
-            return _colors[i];
+                return _colors[i];
+            }
         }
     }
 

@@ -89,9 +89,8 @@ namespace StandardUtility.Serializer
             throw new ArgumentNullException(nameof(jsonFile));
          }
          var oFileStream = File.ReadAllBytes(jsonFile);
-         // Decodes with Encoding.Default, while Serialize produces UTF-8; the two agree only when
-         // the default encoding is UTF-8.
-         string json = Encoding.Default.GetString(oFileStream);
+         // Decodes as UTF-8, the encoding that SerializeToFile writes.
+         string json = Encoding.UTF8.GetString(oFileStream);
          
          try
          {

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text;
 using System.Xml.Serialization;
 
 namespace StandardUtility.Serializer
@@ -25,7 +26,7 @@ namespace StandardUtility.Serializer
 
       /// <summary>
       /// Serializes fully into memory before opening the file, so a serialization error leaves an
-      /// existing file untouched.
+      /// existing file untouched. The file is written in UTF-16, the encoding its declaration names.
       /// </summary>
       public static void SerializeToFile<T>(this T obj, string xmlFilPath) where T : class, new()
       {
@@ -39,7 +40,7 @@ namespace StandardUtility.Serializer
          {
             ser.Serialize(textWriter, obj);
 
-            using (StreamWriter sw = new StreamWriter(xmlFilPath))
+            using (StreamWriter sw = new StreamWriter(xmlFilPath, false, Encoding.Unicode))
             {
                sw.Write(textWriter.ToString());
                sw.Close();
