@@ -58,7 +58,7 @@ namespace MimeNix.Data
         }
     }
 
-    public static class NodeUserConfigurationParametersExpand
+    public static class NodeUserConfigurationParameters_AS4Expand
     {
         /// <summary>
         /// Straight field copy. GetClass mirrors it, so a round trip keeps all four values.

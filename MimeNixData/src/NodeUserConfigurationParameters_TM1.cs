@@ -63,7 +63,7 @@ namespace MimeNix.Data
         }
     }
 
-    public static class NodeUserConfigurationParametersExpand2
+    public static class NodeUserConfigurationParameters_TM1Expand
     {
         public static NodeUserConfigurationParameters_TM1_t GetStruct(this NodeUserConfigurationParameters_TM1 classValue)
         {
