@@ -48,7 +48,7 @@ namespace OblaZa
             }
             catch (System.Exception)
             {
-                result = (short)-1;
+                result = -1;
             }
 
             return result;
@@ -56,16 +56,12 @@ namespace OblaZa
 
         public static short s16CloseComPort(string strCOMport)
         {
-            int result;
-
             serialPort.DiscardInBuffer();
             serialPort.DiscardOutBuffer();
             serialPort.Dispose();
             serialPort.Close();
 
-            result = 0;
-
-            return (short)result;
+            return 0;
         }
 
         private static byte SerialPortGetByte(ref byte data)
@@ -92,18 +88,18 @@ namespace OblaZa
             return u8_return_val;
         }
 
-        private static byte SerialPortGetBuffer(System.IntPtr bufferPtr, ref byte legnth)
+        private static byte SerialPortGetBuffer(System.IntPtr bufferPtr, ref byte length)
         {
             var u8_return_val = (byte)0;
 
-            var u8_legnth_buffer = new byte[255];
+            var u8_read_buffer = new byte[255];
 
             try
             {
                 if (serialPort.BytesToRead != 0)
                 {
                     byte num;
-                    // The count must fit the byte-sized legnth out-parameter, so at most 255 bytes
+                    // The count must fit the byte-sized length out-parameter, so at most 255 bytes
                     // are taken per call and the rest stay queued for the next call.
                     if (serialPort.BytesToRead > 255)
                     {
@@ -114,15 +110,14 @@ namespace OblaZa
                         num = (byte)serialPort.BytesToRead;
                     }
                     // Read may return fewer bytes than were counted, so only what it read is handed on.
-                    num = (byte)serialPort.Read(u8_legnth_buffer, 0, num);
+                    num = (byte)serialPort.Read(u8_read_buffer, 0, num);
 
-                    var intPtr = bufferPtr;
                     // Always copies the full 255-byte array to the native buffer, whatever count
                     // was read, so the buffer behind bufferPtr must hold at least 255 bytes; only
-                    // the first legnth bytes hold fresh data.
-                    Marshal.Copy(u8_legnth_buffer, 0, intPtr, 255);
+                    // the first length bytes hold fresh data.
+                    Marshal.Copy(u8_read_buffer, 0, bufferPtr, 255);
 
-                    legnth = num;
+                    length = num;
                     u8_return_val = 1;
                 }
             }

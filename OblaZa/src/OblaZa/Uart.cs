@@ -16,11 +16,11 @@ namespace OblaZa
     public delegate byte UartGetByteDelegate(ref byte data);
 
     /// <summary>
-    /// Copies the waiting bytes to bufferPtr (at least 255 bytes) and their count to legnth;
+    /// Copies the waiting bytes to bufferPtr (at least 255 bytes) and their count to length;
     /// returns 1 when bytes were read.
     /// </summary>
     [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-    public delegate byte UartGetBufferDelegate(IntPtr bufferPtr, ref byte legnth);
+    public delegate byte UartGetBufferDelegate(IntPtr bufferPtr, ref byte length);
 
     /// <summary>
     /// Sends length bytes from bufferPtr (a buffer of at least 256 bytes).
