@@ -343,7 +343,7 @@ namespace MimeNix.Data
                 // use the same marker.
                 if(classValue.CCustomSensorCfg.S8UdmString.Substring(0, 1) == "°")
                 {
-                    struc.cCustomSensorCfg.s8UdmString_ch0 = (byte)1;
+                    struc.cCustomSensorCfg.s8UdmString_ch0 = 1;
                 }
                 else
                 {
@@ -360,7 +360,7 @@ namespace MimeNix.Data
             {
                 if (classValue.CCustomSensorCfg.S8UdmString.Substring(1, 1) == "°")
                 {
-                    struc.cCustomSensorCfg.s8UdmString_ch1 = (byte)1;
+                    struc.cCustomSensorCfg.s8UdmString_ch1 = 1;
                 }
                 else
                 {
@@ -376,7 +376,7 @@ namespace MimeNix.Data
             {
                 if (classValue.CCustomSensorCfg.S8UdmString.Substring(2, 1) == "°")
                 {
-                    struc.cCustomSensorCfg.s8UdmString_ch2 = (byte)1;
+                    struc.cCustomSensorCfg.s8UdmString_ch2 = 1;
                 }
                 else
                 {
@@ -392,7 +392,7 @@ namespace MimeNix.Data
             {
                 if (classValue.CCustomSensorCfg.S8UdmString.Substring(3, 1) == "°")
                 {
-                    struc.cCustomSensorCfg.s8UdmString_ch3 = (byte)1;
+                    struc.cCustomSensorCfg.s8UdmString_ch3 = 1;
                 }
                 else
                 {
@@ -408,7 +408,7 @@ namespace MimeNix.Data
             {
                 if (classValue.CCustomSensorCfg.S8UdmString.Substring(4, 1) == "°")
                 {
-                    struc.cCustomSensorCfg.s8UdmString_ch4 = (byte)1;
+                    struc.cCustomSensorCfg.s8UdmString_ch4 = 1;
                 }
                 else
                 {

@@ -46,7 +46,7 @@ namespace MimeNix.Model
             cancellationTokenSource = new CancellationTokenSource();
             // Passing the token only prevents the task from starting if already cancelled; the
             // loop checks the token itself to stop.
-            var t = Task.Factory.StartNew(Run, cancellationTokenSource.Token);
+            Task.Factory.StartNew(Run, cancellationTokenSource.Token);
         }
 
 

@@ -188,10 +188,6 @@ namespace MimeNix.Model
 
         public OperationResult_t SendGetDateTime(uint u32NodeIndex, LibraryBlockingMode eBlockingMode, ref SystemCalendar requestedSystemCalendar)
         {
-            // The value of now is never used; the calendar written below is fixed.
-            DateTime now = DateTime.Now;
-
-
             requestedSystemCalendar.u16Milliseconds = 1;
             requestedSystemCalendar.u8Seconds = 1;
             requestedSystemCalendar.u8Minutes = 1;

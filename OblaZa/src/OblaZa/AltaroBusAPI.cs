@@ -50,11 +50,11 @@ namespace OblaZa
             AltaroBusVersion version;
             // The values come from this managed assembly's own version. They are separate from the
             // native DLL version returned by GetOblaZa_x86_Version.
-            Version tmp = Assembly.GetExecutingAssembly().GetName().Version;
-            version.u32Major =(uint) Convert.ToUInt32(tmp.Major);
-            version.u32Minor = (uint) Convert.ToUInt32(tmp.Minor);
-            version.u32Build = (uint) Convert.ToUInt32(tmp.Build);
-            version.u32Revision = (uint) Convert.ToUInt32(tmp.Revision);
+            Version assemblyVersion = Assembly.GetExecutingAssembly().GetName().Version;
+            version.u32Major = Convert.ToUInt32(assemblyVersion.Major);
+            version.u32Minor = Convert.ToUInt32(assemblyVersion.Minor);
+            version.u32Build = Convert.ToUInt32(assemblyVersion.Build);
+            version.u32Revision = Convert.ToUInt32(assemblyVersion.Revision);
             return version;
         }
         #endregion

@@ -49,7 +49,7 @@ namespace ObmeZo
 		{
 			byte i;
 			byte size = (byte)u64ValueArray.Length; /* calculate size of the array */
-			byte returnValue = (byte)0;
+			byte returnValue = 0;
 			UInt64 minimum = u64ValueArray[0];
 			for (i = 1; i < size; i++)
 			{                           
@@ -279,19 +279,19 @@ namespace ObmeZo
 			switch (cConfiguration.eLowFrequencySamplingUnit)
 			{
 			case AltaroBusAPI.SamplingUnit_t.SAMPLING_HZ:
-				u64TimeBetweenMeasurement = ((UInt64)1000000 / cConfiguration.u64LowFrequencySamplingPeriod);
+				u64TimeBetweenMeasurement = (1000000 / cConfiguration.u64LowFrequencySamplingPeriod);
 				break;
 			case AltaroBusAPI.SamplingUnit_t.SAMPLING_MS:
-				u64TimeBetweenMeasurement = cConfiguration.u64LowFrequencySamplingPeriod * (UInt64)1000;
+				u64TimeBetweenMeasurement = cConfiguration.u64LowFrequencySamplingPeriod * 1000;
 				break;
 			case AltaroBusAPI.SamplingUnit_t.SAMPLING_S:
-				u64TimeBetweenMeasurement = cConfiguration.u64LowFrequencySamplingPeriod * (UInt64)1000000;
+				u64TimeBetweenMeasurement = cConfiguration.u64LowFrequencySamplingPeriod * 1000000;
 				break;
 			case AltaroBusAPI.SamplingUnit_t.SAMPLING_MIN:
-				u64TimeBetweenMeasurement = cConfiguration.u64LowFrequencySamplingPeriod * (UInt64)60 * (UInt64)1000000;
+				u64TimeBetweenMeasurement = cConfiguration.u64LowFrequencySamplingPeriod * 60 * 1000000;
 				break;
 			case AltaroBusAPI.SamplingUnit_t.SAMPLING_HOUR:
-				u64TimeBetweenMeasurement = cConfiguration.u64LowFrequencySamplingPeriod * (UInt64)3600 * (UInt64)1000000;
+				u64TimeBetweenMeasurement = cConfiguration.u64LowFrequencySamplingPeriod * 3600 * 1000000;
 				break;
 			default:
 				u64TimeBetweenMeasurement = cConfiguration.u64LowFrequencySamplingPeriod;

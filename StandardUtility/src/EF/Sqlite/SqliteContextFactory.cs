@@ -57,15 +57,15 @@ namespace StandardUtility.EF.Sqlite
       /// </summary>
       protected override void MigrateExec(TContext dbContext)
       {
-         int count = 0;
+         int nextVersion = 0;
          int last = (dbContext as IMigrationDbContext).LastVersion;
          int current = GetCurrentVersion(dbContext as IMigrationDbContext);
 
          // If MigrateToNextVersion returns a value not above current, this loop never ends.
          while (current < last)
          {
-            count = (dbContext as IMigrationDbContext).MigrateToNextVersion(current);
-            SaveVersion(dbContext, (count));
+            nextVersion = (dbContext as IMigrationDbContext).MigrateToNextVersion(current);
+            SaveVersion(dbContext, nextVersion);
             current = GetCurrentVersion(dbContext as IMigrationDbContext);
          }
       }
